@@ -40,9 +40,9 @@ namespace ModConcealRole
             Log.LogInfo("Harmony patching complete.");
         }
 
-        private async void AddUIComponentDelayed()
+        private void AddUIComponentDelayed()
         {
-            await Task.Delay(1100);
+            Task.Delay(1100).Wait();
 
             GameObject go = new GameObject("ConsealRollUI");
 

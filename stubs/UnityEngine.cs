@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -45,13 +46,17 @@ namespace UnityEngine
 
     public class GameObject : Object
     {
-        // Every object that exists; the plugin adds to it from background tasks.
+        // Every object that exists.
         internal static readonly List<GameObject> scene = new List<GameObject>();
         internal readonly List<Component> components = new List<Component>();
         public string name;
 
+        // As Unity, refuses to create off the engine's main thread: the host's threads here, never the thread pool,
+        // where an await without a synchronization context resumes.
         public GameObject(string name)
         {
+            if (Thread.CurrentThread.IsThreadPoolThread)
+                throw new System.InvalidOperationException("Internal_CreateGameObject can only be called from the main thread.");
             this.name = name;
             transform = AddComponent<Transform>();
             lock (scene)

@@ -1,7 +1,7 @@
 // ModConcealRole's jobs as a player meets them: the plugin is loaded once as BepInEx loads it, and each test deals
 // a round on a new screen of the game's stand-in. The tests share the plugin's static state, so they stay in one
 // class, which xunit runs one test at a time.
-using System.Threading.Tasks;
+using System.Threading;
 using HarmonyLib;
 using I2.Loc;
 using ModApplyToggle;
@@ -14,8 +14,15 @@ namespace ModConcealRole.Tests
 {
     public class LoadedPlugin
     {
-        // Loaded off the test runner's synchronization context, as the host loads it.
-        public readonly bool Started = Task.Run(Example.Program.LoadPlugin).Result;
+        public bool Started;
+
+        // Loaded on a thread of its own with no synchronization context, as the host loads it on the engine's main thread.
+        public LoadedPlugin()
+        {
+            var main = new Thread(() => Started = Example.Program.LoadPlugin());
+            main.Start();
+            main.Join();
+        }
     }
 
     public class PluginTests : IClassFixture<LoadedPlugin>
