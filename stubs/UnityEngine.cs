@@ -22,8 +22,7 @@ namespace UnityEngine
             foreach (var child in gameObject.transform.children.ToList())
                 Destroy(child.gameObject);
             gameObject.transform.SetParent(null, true);
-            lock (GameObject.scene)
-                GameObject.scene.Remove(gameObject);
+            GameObject.scene.Remove(gameObject);
         }
 
         // No scene is ever loaded here, so every object stays already.
@@ -33,9 +32,8 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
         {
-            lock (GameObject.scene)
-                return GameObject.scene.Where(g => includeInactive || g.activeInHierarchy)
-                    .SelectMany(g => g.components.Prepend<Object>(g)).OfType<T>().ToArray();
+            return GameObject.scene.Where(g => includeInactive || g.activeInHierarchy)
+                .SelectMany(g => g.components.Prepend<Object>(g)).OfType<T>().ToArray();
         }
     }
 
@@ -59,8 +57,7 @@ namespace UnityEngine
                 throw new System.InvalidOperationException("Internal_CreateGameObject can only be called from the main thread.");
             this.name = name;
             transform = AddComponent<Transform>();
-            lock (scene)
-                scene.Add(this);
+            scene.Add(this);
         }
 
         public Transform transform { get; }
