@@ -320,8 +320,7 @@ namespace ModConcealRole
 
             try
             {
-                var cmmnWordBoard = __instance.commonWordBoard;
-                OriginalWord = cmmnWordBoard.word.text;
+                OriginalWord = __instance.commonWordBoard.word.text;
 
                 // ゲーム終了後のreqestWordBoardを探す
                 var themeSetObj = GameObject.Find("ThemeSet");
