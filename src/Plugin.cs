@@ -335,13 +335,13 @@ namespace ModConcealRole
                     Plugin.Log.LogInfo($"no   requestWordBoardUITrn");
                     return;
                 }
-                var bkTrn = requestWordBoardUITrn.Find("Back");
-                if (bkTrn == null)
+                var backTrn = requestWordBoardUITrn.Find("Back");
+                if (backTrn == null)
                 {
-                    Plugin.Log.LogInfo($"no  bkTrn");
+                    Plugin.Log.LogInfo($"no  backTrn");
                     return;
                 }
-                var wordTrn = bkTrn.gameObject.transform.Find("Word");
+                var wordTrn = backTrn.gameObject.transform.Find("Word");
                 if (wordTrn == null)
                 {
                     Plugin.Log.LogInfo($"no wordTrn");
@@ -354,7 +354,7 @@ namespace ModConcealRole
                     return;
                 }
 
-                var questionTrn = bkTrn.Find("Question");
+                var questionTrn = backTrn.Find("Question");
                 if (questionTrn == null)
                 {
                     Plugin.Log.LogInfo($"no questionTrn");
@@ -517,13 +517,13 @@ namespace ModConcealRole
                     Plugin.Log.LogInfo($"no requestWordBoardUIObj");
                     return;
                 }
-                var bkObj = requestWordBoardUIObj.transform.Find("Back")?.gameObject;
-                if (bkObj == null)
+                var backObj = requestWordBoardUIObj.transform.Find("Back")?.gameObject;
+                if (backObj == null)
                 {
-                    Plugin.Log.LogInfo($"no bkObj");
+                    Plugin.Log.LogInfo($"no backObj");
                     return;
                 }
-                var wordObj = bkObj.transform.Find("Word").gameObject;
+                var wordObj = backObj.transform.Find("Word").gameObject;
                 if (wordObj == null)
                 {
                     Plugin.Log.LogInfo($"no wordObj");
@@ -535,7 +535,7 @@ namespace ModConcealRole
                     Plugin.Log.LogInfo($"no textComp");
                     return;
                 }
-                var questionObj = bkObj.transform.Find("Question").gameObject;
+                var questionObj = backObj.transform.Find("Question").gameObject;
                 if (questionObj == null)
                 {
                     Plugin.Log.LogInfo($"no questionObj");
@@ -583,7 +583,7 @@ namespace ModConcealRole
                     // wordボタンの作成
                     if (wordButton == null)
                     {
-                        RectTransformInfo trnsfrmInfo = new RectTransformInfo()
+                        RectTransformInfo rectTransformInfo = new RectTransformInfo()
                         {
                             anchoredPosition = new Vector2(0, 0),
                             sizeDelta = new Vector2(200, 100f),
@@ -592,7 +592,7 @@ namespace ModConcealRole
                             localPosition = new Vector3(0, 0, 0)
                         };
                         wordButton = CopyAndCreateButton.GetAddButton(ResetButtonName, buttonText: "WordCopy",
-                       rectTransFormInfo: trnsfrmInfo,
+                       rectTransFormInfo: rectTransformInfo,
                        parent: requestWordBoardUIObj.transform, isFollowParent: false);
                         if (wordButton == null)
                         {
