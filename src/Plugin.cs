@@ -366,19 +366,19 @@ namespace ModConcealRole
                 // WordWolf Setting Processを通る場合だけ
                 if (Patch_ProcessFakeArtist.isCalled && wordWolfMode)
                 {
-                    var Word = GamePlaySceneNetworkManager.Inst.syncWord;
-                    var SyncTheme = SingletonMonoBehaviour<GamePlaySceneManager>.Inst.SyncTheme;
+                    var syncWord = GamePlaySceneNetworkManager.Inst.syncWord;
+                    var syncTheme = SingletonMonoBehaviour<GamePlaySceneManager>.Inst.SyncTheme;
 
                     OriginalWord = "?";
-                    for (int i = 0; i < SyncTheme.Themes.Count; i++)
+                    for (int i = 0; i < syncTheme.Themes.Count; i++)
                     {
-                        var word = SyncTheme.GetRandomWord();
-                        if (!ObjectComparer.CompareObjectsEqual(Word, word))
+                        var word = syncTheme.GetRandomWord();
+                        if (!ObjectComparer.CompareObjectsEqual(syncWord, word))
                         {
                             string localized = GetLocalizedWord(word, I2.Loc.LocalizationManager.CurrentLanguage);
                             if (localized == null) continue;
 
-                            if ((GetLocalizedWord(Word, I2.Loc.LocalizationManager.CurrentLanguage) != localized) && localized.Trim().Length > 0)
+                            if ((GetLocalizedWord(syncWord, I2.Loc.LocalizationManager.CurrentLanguage) != localized) && localized.Trim().Length > 0)
                             {
                                 OriginalWord = GetLocalizedWord(word, I2.Loc.LocalizationManager.CurrentLanguage);
                                 break;
