@@ -162,7 +162,7 @@ namespace ModConcealRole
 
 
         // Button Fix
-        public static void SetGameObjectTextInHierarchy(GameObject root, int indent = 0, string text = "", string addCommnet = "")
+        public static void SetGameObjectTextInHierarchy(GameObject root, int indent = 0, string text = "", string addComment = "")
         {
             if (root == null) return;
 
